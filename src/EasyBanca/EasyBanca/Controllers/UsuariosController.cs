@@ -1,0 +1,260 @@
+using EasyBanca.Models;
+using EasyBanca.Models.BLL;
+using EasyBanca.Models.EntityDataModel;
+using EasyBanca.Models.WebUtil;
+using EasyBanca.Models.WebUtil.Enumerations;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Entity;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Security;
+using System.Data.Entity.Validation;
+
+namespace EasyBanca.Controllers
+{
+    [Authorize]
+    public class UsuariosController : Controller
+    {
+        private EasyBancaContext db = new EasyBancaContext();
+        private UsuarioBLL UsuarioBLL = new UsuarioBLL();
+
+        public UsuariosController()
+        {
+        }
+
+        private Usuario UsuarioLogado
+        {
+            get
+            {
+                if (Session["SessaoLoginUsuario"] == null)
+                {
+                    if (User != null && User.Identity != null && User.Identity.Name != null)
+                        return new UsuarioBLL().ConsultarPorLogin(User.Identity.Name, this.db);
+                    return null;
+                }
+                return (Usuario)Session["SessaoLoginUsuario"];
+            }
+        }
+
+        //
+        // GET: /Usuarios/
+
+        public ActionResult Index()
+        {
+            return View(db.Usuario.ToList());
+        }
+
+        public ActionResult IndexModerador()
+        {
+            return View(db.Usuario.ToList());
+        }
+        public ActionResult IndexUsuario()
+        {
+            return View(db.Usuario.ToList().FindAll(m => m.Email == UsuarioLogado.Email));
+        }
+
+        //
+        // GET: /Usuarios/Login
+        [AllowAnonymous]
+        public ActionResult Login()
+        {
+            FormsAuthentication.SignOut();
+            return View();
+        }
+
+        //
+        // POST: /Usuarios/Login
+        [AllowAnonymous]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public ActionResult Login(Usuario usuario)
+        {
+            try
+            {
+                if (UsuarioBLL.EfetuarLogin(usuario, this.db))
+                {
+                    usuario = UsuarioBLL.ConsultarPorLogin(usuario.Login, this.db);
+                    FormsAuthentication.SetAuthCookie(usuario.Login, usuario.Lembrar);
+                    if (usuario.TipoUsuario == TipoUsuario.ADMINISTRADOR)
+                        return RedirectToAction("Index", "Usuarios");
+                    else if (usuario.TipoUsuario == TipoUsuario.MODERADOR)
+                            return RedirectToAction("IndexModerador", "Usuarios");
+                    else
+                        return RedirectToAction("IndexUsuario", "Usuarios");
+                }
+                else
+                {
+                    Session["retorno"] = "Login ou Senha incorretos.";
+                    return View(usuario);
+                }
+            }
+            catch (Exception ex)
+            {
+                Metodos.TratarErro(ex, HttpContext.Session);
+                return View(usuario);
+            }
+        }
+
+        public ActionResult Logout()
+        {
+            FormsAuthentication.SignOut();
+            return RedirectToAction("Index", "Home");
+        }
+        //
+        // GET: /Usuarios/Details/5
+
+        public ActionResult Details(int? id)
+        {
+            if (id == null)
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
+            }
+            Usuario usuario = db.Usuario.Find(id);
+            if (usuario == null)
+            {
+                return HttpNotFound();
+            }
+            return View(usuario);
+        }
+
+        public ActionResult DetailsModerador(int? id)
+        {
+            if (id == null)
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
+            }
+            Usuario usuario = db.Usuario.Find(id);
+            if (usuario == null)
+            {
+                return HttpNotFound();
+            }
+            return View(usuario);
+        }
+        //
+        // GET: /Usuarios/Create
+        [AllowAnonymousAttribute] 
+        public ActionResult Create()
+        {
+            Usuario Usuario = new Usuario();
+            Usuario.Materia = db.Materia.ToList().OrderBy(m=> m.Codigo).ToList();
+
+            FormsAuthentication.SignOut();
+            return View(Usuario);
+        }
+
+        //
+        // POST: /Usuarios/Create
+        [AllowAnonymous]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public ActionResult Create([Bind(Include = "Codigo,Nome,Login,Senha,Email,Telefone,TipoUsuario,Materia,Cidade_Codigo")] Usuario usuario)
+        {
+            if (ModelState.IsValid)
+            {
+                if (UsuarioBLL.VerificarLoginExistente(usuario.Login, db))
+                {
+                    Session["retorno"] = (string.Format("{0} informado já existe.", "Login") + "<br />"
+                                      + "Tente recuperar sua conta.");
+                }
+                else if (UsuarioBLL.VerificarEmailExistente(usuario.Email, db))
+                {
+                    Session["retorno"] = (string.Format("{0} informado já existe.", "Email") + "<br />"
+                                      + "Tente recuperar sua conta.");
+                }
+                else
+                {
+
+                    //PEGA APENAS AS MATERIAS QUE O USUÁRIO SELECIONOU
+                    IList<Materia> MateriasUsuario = usuario.Materia.ToList().FindAll(m => m.Seleciondo).ToList();
+                    usuario.Materia = new List<Materia>();
+                    foreach (var Materia in MateriasUsuario)
+                    {
+                        db.Materia.Attach(Materia);
+                        usuario.Materia.Add(Materia);
+                    }                    
+
+                    db.Usuario.Add(usuario);
+                    db.Configuration.ValidateOnSaveEnabled = false;                    
+                    db.SaveChanges();
+                    
+                    //LOGA O USUÁRIO AUTOMATICAMENTE
+                    FormsAuthentication.SetAuthCookie(usuario.Login, true);
+                    return RedirectToAction("IndexUsuario", "Usuarios"); 
+                }
+            }
+            return View(usuario);
+        }
+
+        public ActionResult Edit(int? id)
+        {
+            if (id == null)
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
+            }
+            Usuario usuario = db.Usuario.Find(id);
+            if (usuario == null)
+            {
+                return HttpNotFound();
+            }
+            return View(usuario);
+        }
+
+        //
+        // POST: /Usuarios/Edit/5
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public ActionResult Edit([Bind(Include = "Codigo,Nome,Login,Senha,Email,Telefone,TipoUsuario,Materia,Cidade_Codigo")] Usuario usuario)
+        {
+            if (ModelState.IsValid)
+            {
+                db.Entry(usuario).State = EntityState.Modified;
+                db.SaveChanges();
+                return RedirectToAction("Index");
+            }
+            return View(usuario);
+        }
+
+        //
+        // GET: /Usuarios/Delete/5
+
+        public ActionResult Delete(int? id)
+        {
+            if (id == null)
+            {
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
+            }
+            Usuario usuario = db.Usuario.Find(id);
+            if (usuario == null)
+            {
+                return HttpNotFound();
+            }
+            return View(usuario);
+        }
+
+        //
+        // POST: /Usuarios/Delete/5
+
+        [HttpPost, ActionName("Delete")]
+        [ValidateAntiForgeryToken]
+        public ActionResult DeleteConfirmed(int id)
+        {
+            Usuario usuario = db.Usuario.Find(id);
+            db.Usuario.Remove(usuario);
+            db.SaveChanges();
+            return RedirectToAction("Index");
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
