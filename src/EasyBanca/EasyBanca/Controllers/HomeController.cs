@@ -23,7 +23,7 @@ namespace EasyBanca.Controllers
                 List<Materia> ListaMaterias = db.Materia.ToList().OrderBy(m=> m.Codigo).ToList(); // listMaterias é a lista de materias
                 ViewBag.ListaMaterias = ListaMaterias;
 
-                ViewBag.ListaEstados = db.Estado.OrderBy(x => x.Descricao).Select(x => new SelectListItem { Text = x.Descricao, Value = x.Codigo.ToString() });
+                ViewBag.ListaEstados = db.Estado.OrderBy(x => x.Descricao).ToList().Select(x => new SelectListItem { Text = x.Descricao, Value = x.Codigo.ToString() });
 
                 Enquete Enquete = new Enquete();
                 Enquete.Materia = ListaMaterias;

@@ -1,0 +1,4 @@
+namespace EasyBanca.Models.WebUtil.Enumerations
+{
+    public enum TipoUsuario { ADMINISTRADOR, MODERADOR, USUARIO }
+}

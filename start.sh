@@ -1,0 +1,30 @@
+#!/bin/bash
+# Builds EasyBanca, creates its SQLite database from App_Data/EasyBanca.sql if missing,
+# and serves it with fastcgi-mono-server4 behind nginx on 127.0.0.1:$PORT (default 8080).
+# APP names another copy of the site folder (the tests serve one with a fresh database).
+set -e
+cd "$(dirname "$0")"
+app=${APP:-$PWD/src/EasyBanca/EasyBanca}
+port=${PORT:-8080}
+dotnet build "$app" -nologo -v q
+[ -f "$app/App_Data/EasyBanca.db" ] || sqlite3 "$app/App_Data/EasyBanca.db" < "$app/App_Data/EasyBanca.sql"
+run=$(mktemp -d)
+cat > "$run/nginx.conf" <<CONF
+daemon off; pid $run/nginx.pid; error_log $run/error.log;
+events {}
+http {
+  access_log off;
+  server {
+    listen 127.0.0.1:$port; root $app; rewrite ^/$ /Home last;
+    location / {
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param PATH_INFO "";
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+      fastcgi_pass 127.0.0.1:$((port + 1));
+    }
+  }
+}
+CONF
+fastcgi-mono-server4 /applications=/:"$app" /socket=tcp:127.0.0.1:$((port + 1)) &
+trap "kill $!" EXIT
+nginx -c "$run/nginx.conf"
