@@ -12,10 +12,11 @@ for i in $(seq 60); do curl -sf -o /dev/null "127.0.0.1:$port/Home/About" && bre
 
 # get PATH: the page's body; post PATH [curl options]: the form at PATH sent with them,
 # redirects followed, the final page's body and then its address on the last line.
-get() { curl -s -b "$t/jar" -c "$t/jar" "127.0.0.1:$port$1"; }
+get() { curl -s -b "$t/jar" -c "$t/jar" "127.0.0.1:$port$1" | unescape; }
+unescape() { python3 -c 'import html, sys; print(html.unescape(sys.stdin.read()))'; }
 post() {
   local token=$(get "$1" | sed -n 's/.*name="__RequestVerificationToken" type="hidden" value="\([^"]*\)".*/\1/p')
-  curl -s -L -b "$t/jar" -c "$t/jar" -w '\n%{url_effective}' -d "__RequestVerificationToken=$token" "${@:2}" "127.0.0.1:$port$1"
+  curl -s -L -b "$t/jar" -c "$t/jar" -w '\n%{url_effective}' -d "__RequestVerificationToken=$token" "${@:2}" "127.0.0.1:$port$1" | unescape
 }
 cidades() { curl -s -X POST "127.0.0.1:$port$1" | grep -o '"Text":"[^"]*"' | cut -d'"' -f4 | paste -sd,; }
 
@@ -29,9 +30,65 @@ cities_of_a_state_in_order() {
   [ "$(cidades /Home/GetCidades/1)" = 'Selecione...,Campinas,Santos' ] &&
   [ "$(cidades /Home/AddMateriaSugerida/2)" = 'Selecione...,Belo Horizonte,Uberlândia' ]
 }
+home_lists_subjects_and_states() {
+  local page=$(get /)
+  for item in Português Matemática História Geografia Acre 'Minas Gerais' 'São Paulo'; do
+    grep -q "$item" <<< "$page" || return 1
+  done
+  [ "$(cidades /Home/GetCidades/3)" = 'Selecione...' ] && [ "$(cidades /Home/GetCidades/99)" = 'Selecione...' ]
+}
+
+# register NOME LOGIN EMAIL TIPO [curl options]: the registration form, subjects 1 and 3 checked
+register() {
+  post /Usuarios/Create -d "Nome=$1" -d "Login=$2" -d Senha=segredo -d "Email=$3" -d "TipoUsuario=$4" "${@:5}" \
+    -d Materia[0].Codigo=1 -d Materia[0].Seleciondo=true -d Materia[1].Codigo=2 -d Materia[1].Seleciondo=false \
+    -d Materia[2].Codigo=3 -d Materia[2].Seleciondo=true -d Materia[3].Codigo=4 -d Materia[3].Seleciondo=false
+}
+users() { sqlite3 "$t/app/App_Data/EasyBanca.db" 'SELECT count(*) FROM Usuarios'; }
+register_logs_in_with_subjects() {
+  local page=$(register Ana ana ana@x.br USUARIO)
+  grep -q '/Usuarios/IndexUsuario$' <<< "$page" && grep -q '<td>Ana</td>' <<< "$page" || return 1
+  page=$(get "$(grep -o '/Usuarios/Details/[0-9]*' <<< "$page")")
+  grep -q 'Português' <<< "$page" && grep -q 'História' <<< "$page" && ! grep -q 'Matemática' <<< "$page"
+}
+register_refuses_repeats_and_empty_login() {
+  register Outra ana outra@x.br USUARIO | grep -q 'Login informado já existe.' &&
+  register Outra outra ana@x.br USUARIO | grep -q 'Email informado já existe.' &&
+  register Outra '' outra@x.br USUARIO | grep -q 'The Login field is required.' && [ "$(users)" = 1 ]
+}
+login() { post /Usuarios/Login -d "Login=$1" -d "Senha=$2" | tail -1; }
+login_lands_by_type_and_logout() {
+  register Adm adm adm@x.br ADMINISTRADOR > /dev/null && register Mod mod mod@x.br MODERADOR > /dev/null &&
+  [[ $(login adm segredo) == */Usuarios ]] &&
+  [[ $(login mod segredo) == */Usuarios/IndexModerador ]] &&
+  post /Usuarios/Login -d Login=ana -d Senha=errada | grep -q 'Login ou Senha incorretos.' &&
+  [[ $(login ana segredo) == */Usuarios/IndexUsuario ]] &&
+  [[ $(curl -s -b "$t/jar" -c "$t/jar" -o /dev/null -w '%{redirect_url}' 127.0.0.1:$port/Usuarios/Logout) == *:$port/ ]] &&
+  curl -s -b "$t/jar" -o /dev/null -w '%{redirect_url}' 127.0.0.1:$port/Usuarios/Index | grep -q '/Usuarios/Login'
+}
+details_needs_a_known_id() {
+  login adm segredo > /dev/null
+  [ "$(curl -s -b "$t/jar" -o /dev/null -w '%{http_code}' 127.0.0.1:$port/Usuarios/Details)" = 400 ] &&
+  [ "$(curl -s -b "$t/jar" -o /dev/null -w '%{http_code}' 127.0.0.1:$port/Usuarios/Details/99)" = 404 ]
+}
+edit_changes_name_and_email() {
+  post /Usuarios/Edit/1 -d Codigo=1 -d Nome=Ana2 -d Login=ana -d Senha=segredo -d Email=ana2@x.br -d TipoUsuario=USUARIO |
+    grep -q '<td>Ana2</td><td>ana</td><td>ana2@x.br</td>'
+}
+delete_keeps_the_subjects() {
+  ! post /Usuarios/Delete/1 | grep -q '<td>ana</td>' && [ "$(users)" = 2 ] &&
+  [ "$(sqlite3 "$t/app/App_Data/EasyBanca.db" 'SELECT count(*) FROM Materias')" = 4 ]
+}
 
 check about_and_contact
 check cities_of_a_state_in_order
+check home_lists_subjects_and_states
+check register_logs_in_with_subjects
+check register_refuses_repeats_and_empty_login
+check login_lands_by_type_and_logout
+check details_needs_a_known_id
+check edit_changes_name_and_email
+check delete_keeps_the_subjects
 
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]

@@ -62,6 +62,7 @@ namespace EasyBanca.Controllers
         public ActionResult Login()
         {
             FormsAuthentication.SignOut();
+            HttpContext.User = null; // the anti-forgery token is then for the anonymous user who posts the form
             return View();
         }
 
@@ -76,8 +77,8 @@ namespace EasyBanca.Controllers
             {
                 if (UsuarioBLL.EfetuarLogin(usuario, this.db))
                 {
-                    usuario = UsuarioBLL.ConsultarPorLogin(usuario.Login, this.db);
                     FormsAuthentication.SetAuthCookie(usuario.Login, usuario.Lembrar);
+                    usuario = UsuarioBLL.ConsultarPorLogin(usuario.Login, this.db);
                     if (usuario.TipoUsuario == TipoUsuario.ADMINISTRADOR)
                         return RedirectToAction("Index", "Usuarios");
                     else if (usuario.TipoUsuario == TipoUsuario.MODERADOR)
@@ -142,6 +143,7 @@ namespace EasyBanca.Controllers
             Usuario.Materia = db.Materia.ToList().OrderBy(m=> m.Codigo).ToList();
 
             FormsAuthentication.SignOut();
+            HttpContext.User = null; // the anti-forgery token is then for the anonymous user who posts the form
             return View(Usuario);
         }
 

@@ -1,4 +1,4 @@
 namespace EasyBanca.Models.WebUtil.Enumerations
 {
-    public enum TipoUsuario { ADMINISTRADOR, MODERADOR, USUARIO }
+    public enum TipoUsuario { USUARIO, MODERADOR, ADMINISTRADOR }
 }
