@@ -38,9 +38,9 @@ home_lists_subjects_and_states() {
   [ "$(cidades /Home/GetCidades/3)" = 'Selecione...' ] && [ "$(cidades /Home/GetCidades/99)" = 'Selecione...' ]
 }
 
-# register NOME LOGIN EMAIL TIPO [curl options]: the registration form, subjects 1 and 3 checked
+# register NOME LOGIN EMAIL TIPO: the registration form, subjects 1 and 3 checked
 register() {
-  post /Usuarios/Create -d "Nome=$1" -d "Login=$2" -d Senha=segredo -d "Email=$3" -d "TipoUsuario=$4" "${@:5}" \
+  post /Usuarios/Create -d "Nome=$1" -d "Login=$2" -d Senha=segredo -d "Email=$3" -d "TipoUsuario=$4" \
     -d Materia[0].Codigo=1 -d Materia[0].Seleciondo=true -d Materia[1].Codigo=2 -d Materia[1].Seleciondo=false \
     -d Materia[2].Codigo=3 -d Materia[2].Seleciondo=true -d Materia[3].Codigo=4 -d Materia[3].Seleciondo=false
 }
