@@ -25,6 +25,8 @@ http {
   }
 }
 CONF
-fastcgi-mono-server4 /applications=/:"$app" /socket=tcp:127.0.0.1:$((port + 1)) &
+x=/opt/mono-amd64 fcgi=fastcgi-mono-server4
+[ -d $x ] && fcgi="qemu-x86_64-static -L $x $x/usr/bin/mono-sgen --interpreter /usr/lib/mono/4.5/$fcgi.exe"
+$fcgi /applications=/:"$app" /socket=tcp:127.0.0.1:$((port + 1)) &
 trap "kill $!" EXIT
 nginx -c "$run/nginx.conf"
