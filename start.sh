@@ -1,7 +1,5 @@
 #!/bin/bash
-# Builds EasyBanca, creates its SQLite database from App_Data/EasyBanca.sql if missing,
-# and serves it with fastcgi-mono-server4 behind nginx on 127.0.0.1:$PORT (default 8080).
-# APP names another copy of the site folder (the tests serve one with a fresh database).
+# Builds EasyBanca, makes its database if missing and serves it on 127.0.0.1:$PORT; APP names another site folder.
 set -e
 cd "$(dirname "$0")"
 app=${APP:-$PWD/src/EasyBanca/EasyBanca}

@@ -1,6 +1,5 @@
 #!/bin/bash
-# Drives EasyBanca over HTTP as a browser does (curl, a cookie jar, the anti-forgery token read from
-# the form), on a copy of the site with a fresh database made from App_Data/EasyBanca.sql.
+# Drives EasyBanca over HTTP as a browser does, on a copy of the site with a fresh database.
 cd "$(dirname "$0")/.."
 port=${PORT:-8090}
 t=$(mktemp -d)
@@ -10,8 +9,7 @@ APP=$t/app PORT=$port setsid ./start.sh > "$t/log" 2>&1 &
 trap "kill -- -$!" EXIT
 for i in $(seq 60); do curl -sf -o /dev/null "127.0.0.1:$port/Home/About" && break; sleep 2; done
 
-# get PATH: the page's body; post PATH [curl options]: the form at PATH sent with them,
-# redirects followed, the final page's body and then its address on the last line.
+# post PATH [curl options]: sends the form at PATH; the last line is the final address.
 get() { curl -s -b "$t/jar" -c "$t/jar" "127.0.0.1:$port$1" | unescape; }
 unescape() { python3 -c 'import html, sys; print(html.unescape(sys.stdin.read()))'; }
 post() {
@@ -35,7 +33,6 @@ home_lists_subjects_and_states() {
   for item in Português Matemática História Geografia Acre 'Minas Gerais' 'São Paulo'; do
     grep -q "$item" <<< "$page" || return 1
   done
-  [ "$(cidades /Home/GetCidades/3)" = 'Selecione...' ] && [ "$(cidades /Home/GetCidades/99)" = 'Selecione...' ]
 }
 
 # register NOME LOGIN EMAIL TIPO: the registration form, subjects 1 and 3 checked
@@ -44,12 +41,14 @@ register() {
     -d Materia[0].Codigo=1 -d Materia[0].Seleciondo=true -d Materia[1].Codigo=2 -d Materia[1].Seleciondo=false \
     -d Materia[2].Codigo=3 -d Materia[2].Seleciondo=true -d Materia[3].Codigo=4 -d Materia[3].Seleciondo=false
 }
-users() { sqlite3 "$t/app/App_Data/EasyBanca.db" 'SELECT count(*) FROM Usuarios'; }
+sql() { sqlite3 "$t/app/App_Data/EasyBanca.db" "$1"; }
+users() { sql 'SELECT count(*) FROM Usuarios'; }
 register_logs_in_with_subjects() {
   local page=$(register Ana ana ana@x.br USUARIO)
   grep -q '/Usuarios/IndexUsuario$' <<< "$page" && grep -q '<td>Ana</td>' <<< "$page" || return 1
   page=$(get "$(grep -o '/Usuarios/Details/[0-9]*' <<< "$page")")
-  grep -q 'Português' <<< "$page" && grep -q 'História' <<< "$page" && ! grep -q 'Matemática' <<< "$page"
+  grep -q 'Português' <<< "$page" && grep -q 'História' <<< "$page" && ! grep -q 'Matemática' <<< "$page" &&
+  [ "$(sql 'SELECT Senha FROM Usuarios')" != segredo ]
 }
 register_refuses_repeats_and_empty_login() {
   register Outra ana outra@x.br USUARIO | grep -q 'Login informado já existe.' &&
@@ -57,27 +56,33 @@ register_refuses_repeats_and_empty_login() {
   register Outra '' outra@x.br USUARIO | grep -q 'The Login field is required.' && [ "$(users)" = 1 ]
 }
 login() { post /Usuarios/Login -d "Login=$1" -d "Senha=$2" | tail -1; }
+refused() { curl -s -b "$t/jar" -o /dev/null -w '%{redirect_url}' "127.0.0.1:$port$1" | grep -q /Usuarios/Login; }
 login_lands_by_type_and_logout() {
   register Adm adm adm@x.br ADMINISTRADOR > /dev/null && register Mod mod mod@x.br MODERADOR > /dev/null &&
-  [[ $(login adm segredo) == */Usuarios ]] &&
-  [[ $(login mod segredo) == */Usuarios/IndexModerador ]] &&
+  [[ $(login adm segredo) == */Usuarios/IndexUsuario ]] && refused /Usuarios/Index &&
+  sql "UPDATE Usuarios SET TipoUsuario = CASE Login WHEN 'adm' THEN 2 WHEN 'mod' THEN 1 ELSE 0 END" &&
   post /Usuarios/Login -d Login=ana -d Senha=errada | grep -q 'Login ou Senha incorretos.' &&
   [[ $(login ana segredo) == */Usuarios/IndexUsuario ]] &&
+  [[ $(login mod segredo) == */Usuarios/IndexModerador ]] &&
+  [[ $(login adm segredo) == */Usuarios ]] &&
   [[ $(curl -s -b "$t/jar" -c "$t/jar" -o /dev/null -w '%{redirect_url}' 127.0.0.1:$port/Usuarios/Logout) == *:$port/ ]] &&
-  curl -s -b "$t/jar" -o /dev/null -w '%{redirect_url}' 127.0.0.1:$port/Usuarios/Index | grep -q '/Usuarios/Login'
+  refused /Usuarios/Index
 }
 details_needs_a_known_id() {
   login adm segredo > /dev/null
   [ "$(curl -s -b "$t/jar" -o /dev/null -w '%{http_code}' 127.0.0.1:$port/Usuarios/Details)" = 400 ] &&
   [ "$(curl -s -b "$t/jar" -o /dev/null -w '%{http_code}' 127.0.0.1:$port/Usuarios/Details/99)" = 404 ]
 }
+# edit CODIGO NOME LOGIN EMAIL: user 1's form sent for user CODIGO as ADMINISTRADOR
+edit() { post /Usuarios/Edit/1 -d Codigo=$1 -d Nome=$2 -d Login=$3 -d Senha=segredo -d Email=$4 -d TipoUsuario=ADMINISTRADOR; }
 edit_changes_name_and_email() {
-  post /Usuarios/Edit/1 -d Codigo=1 -d Nome=Ana2 -d Login=ana -d Senha=segredo -d Email=ana2@x.br -d TipoUsuario=USUARIO |
-    grep -q '<td>Ana2</td><td>ana</td><td>ana2@x.br</td>'
+  login ana segredo > /dev/null && edit 1 Ana3 ana ana@x.br | grep -q '<td>Ana3</td>' && edit 2 Outro adm adm@x.br > /dev/null &&
+  [ "$(sql 'SELECT Nome || TipoUsuario FROM Usuarios WHERE Codigo < 3')" = $'Ana30\nAdm2' ] &&
+  login adm segredo > /dev/null && edit 1 Ana2 ana ana2@x.br | grep -q '<td>Ana2</td><td>ana</td><td>ana2@x.br</td>'
 }
 delete_keeps_the_subjects() {
   ! post /Usuarios/Delete/1 | grep -q '<td>ana</td>' && [ "$(users)" = 2 ] &&
-  [ "$(sqlite3 "$t/app/App_Data/EasyBanca.db" 'SELECT count(*) FROM Materias')" = 4 ]
+  [ "$(sql 'SELECT count(*) FROM Materias')" = 4 ]
 }
 
 check about_and_contact

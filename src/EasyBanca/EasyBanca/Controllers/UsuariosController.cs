@@ -11,6 +11,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
+using System.Web.Helpers;
 using System.Data.Entity.Validation;
 
 namespace EasyBanca.Controllers
@@ -39,16 +40,24 @@ namespace EasyBanca.Controllers
             }
         }
 
+        private bool Pode(int? id = null, TipoUsuario tipo = TipoUsuario.ADMINISTRADOR)
+        {
+            Usuario logado = UsuarioLogado;
+            return logado != null && (logado.TipoUsuario >= tipo || logado.Codigo == id);
+        }
+
         //
         // GET: /Usuarios/
 
         public ActionResult Index()
         {
+            if (!Pode()) return new HttpUnauthorizedResult();
             return View(db.Usuario.ToList());
         }
 
         public ActionResult IndexModerador()
         {
+            if (!Pode(null, TipoUsuario.MODERADOR)) return new HttpUnauthorizedResult();
             return View(db.Usuario.ToList());
         }
         public ActionResult IndexUsuario()
@@ -109,6 +118,7 @@ namespace EasyBanca.Controllers
 
         public ActionResult Details(int? id)
         {
+            if (!Pode(id)) return new HttpUnauthorizedResult();
             if (id == null)
             {
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
@@ -123,6 +133,7 @@ namespace EasyBanca.Controllers
 
         public ActionResult DetailsModerador(int? id)
         {
+            if (!Pode(null, TipoUsuario.MODERADOR)) return new HttpUnauthorizedResult();
             if (id == null)
             {
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
@@ -152,7 +163,7 @@ namespace EasyBanca.Controllers
         [AllowAnonymous]
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Create([Bind(Include = "Codigo,Nome,Login,Senha,Email,Telefone,TipoUsuario,Materia,Cidade_Codigo")] Usuario usuario)
+        public ActionResult Create([Bind(Include = "Codigo,Nome,Login,Senha,Email,Telefone,Materia,Cidade_Codigo")] Usuario usuario)
         {
             if (ModelState.IsValid)
             {
@@ -178,6 +189,7 @@ namespace EasyBanca.Controllers
                         usuario.Materia.Add(Materia);
                     }                    
 
+                    usuario.Senha = Crypto.HashPassword(usuario.Senha);
                     db.Usuario.Add(usuario);
                     db.Configuration.ValidateOnSaveEnabled = false;                    
                     db.SaveChanges();
@@ -192,6 +204,7 @@ namespace EasyBanca.Controllers
 
         public ActionResult Edit(int? id)
         {
+            if (!Pode(id)) return new HttpUnauthorizedResult();
             if (id == null)
             {
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
@@ -211,11 +224,14 @@ namespace EasyBanca.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult Edit([Bind(Include = "Codigo,Nome,Login,Senha,Email,Telefone,TipoUsuario,Materia,Cidade_Codigo")] Usuario usuario)
         {
+            if (!Pode(usuario.Codigo)) return new HttpUnauthorizedResult();
+            if (!Pode()) usuario.TipoUsuario = UsuarioLogado.TipoUsuario;
             if (ModelState.IsValid)
             {
+                usuario.Senha = Crypto.HashPassword(usuario.Senha);
                 db.Entry(usuario).State = EntityState.Modified;
                 db.SaveChanges();
-                return RedirectToAction("Index");
+                return RedirectToAction(Pode() ? "Index" : "IndexUsuario");
             }
             return View(usuario);
         }
@@ -225,6 +241,7 @@ namespace EasyBanca.Controllers
 
         public ActionResult Delete(int? id)
         {
+            if (!Pode()) return new HttpUnauthorizedResult();
             if (id == null)
             {
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
@@ -244,6 +261,7 @@ namespace EasyBanca.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult DeleteConfirmed(int id)
         {
+            if (!Pode()) return new HttpUnauthorizedResult();
             Usuario usuario = db.Usuario.Find(id);
             db.Usuario.Remove(usuario);
             db.SaveChanges();

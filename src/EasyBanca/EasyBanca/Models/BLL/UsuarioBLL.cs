@@ -1,5 +1,6 @@
 using EasyBanca.Models.EntityDataModel;
 using System.Linq;
+using System.Web.Helpers;
 
 namespace EasyBanca.Models.BLL
 {
@@ -7,12 +8,13 @@ namespace EasyBanca.Models.BLL
     {
         public bool EfetuarLogin(Usuario usuario, EasyBancaContext db)
         {
-            return db.Usuario.Any(u => u.Login == usuario.Login && u.Senha == usuario.Senha);
+            Usuario cadastrado = ConsultarPorLogin(usuario.Login, db);
+            return cadastrado != null && usuario.Senha != null && Crypto.VerifyHashedPassword(cadastrado.Senha, usuario.Senha);
         }
 
         public Usuario ConsultarPorLogin(string login, EasyBancaContext db)
         {
-            return db.Usuario.FirstOrDefault(u => u.Login == login);
+            return db.Usuario.AsNoTracking().FirstOrDefault(u => u.Login == login);
         }
 
         public bool VerificarLoginExistente(string login, EasyBancaContext db)
