@@ -147,7 +147,7 @@ namespace EasyBanca.Controllers
         }
         //
         // GET: /Usuarios/Create
-        [AllowAnonymousAttribute] 
+        [AllowAnonymous]
         public ActionResult Create()
         {
             Usuario Usuario = new Usuario();
@@ -181,7 +181,7 @@ namespace EasyBanca.Controllers
                 {
 
                     //PEGA APENAS AS MATERIAS QUE O USUÁRIO SELECIONOU
-                    IList<Materia> MateriasUsuario = usuario.Materia.ToList().FindAll(m => m.Seleciondo).ToList();
+                    IList<Materia> MateriasUsuario = usuario.Materia.ToList().FindAll(m => m.Seleciondo);
                     usuario.Materia = new List<Materia>();
                     foreach (var Materia in MateriasUsuario)
                     {
