@@ -38,8 +38,8 @@ home_lists_subjects_and_states() {
 # register NOME LOGIN EMAIL TIPO: the registration form, subjects 1 and 3 checked
 register() {
   post /Usuarios/Create -d "Nome=$1" -d "Login=$2" -d Senha=segredo -d "Email=$3" -d "TipoUsuario=$4" \
-    -d Materia[0].Codigo=1 -d Materia[0].Seleciondo=true -d Materia[1].Codigo=2 -d Materia[1].Seleciondo=false \
-    -d Materia[2].Codigo=3 -d Materia[2].Seleciondo=true -d Materia[3].Codigo=4 -d Materia[3].Seleciondo=false
+    -d Materia[0].Codigo=1 -d Materia[0].Selecionado=true -d Materia[1].Codigo=2 -d Materia[1].Selecionado=false \
+    -d Materia[2].Codigo=3 -d Materia[2].Selecionado=true -d Materia[3].Codigo=4 -d Materia[3].Selecionado=false
 }
 sql() { sqlite3 "$t/app/App_Data/EasyBanca.db" "$1"; }
 users() { sql 'SELECT count(*) FROM Usuarios'; }

@@ -181,7 +181,7 @@ namespace EasyBanca.Controllers
                 {
 
                     //PEGA APENAS AS MATERIAS QUE O USUÁRIO SELECIONOU
-                    IList<Materia> MateriasUsuario = usuario.Materia.ToList().FindAll(m => m.Seleciondo);
+                    IList<Materia> MateriasUsuario = usuario.Materia.ToList().FindAll(m => m.Selecionado);
                     usuario.Materia = new List<Materia>();
                     foreach (var Materia in MateriasUsuario)
                     {

@@ -10,7 +10,7 @@ namespace EasyBanca.Models
         public int Codigo { get; set; }
         public string Descricao { get; set; }
         [NotMapped]
-        public bool Seleciondo { get; set; }
+        public bool Selecionado { get; set; }
         public virtual List<Usuario> Usuario { get; set; }
     }
 }
